@@ -43,6 +43,7 @@ namespace LorbeNia.SpaceDefense.prototype
 
         public void BackToMainMenu()
         {          
+            Time.timeScale = 1;
             SceneManager.LoadScene("MainMenu");
         }
 

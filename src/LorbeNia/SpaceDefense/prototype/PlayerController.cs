@@ -237,8 +237,8 @@ namespace LorbeNia.SpaceDefense.prototype
             //if player crashes into an enemy -> lose the whole hull
             else if (otherCollider.tag == "Enemy")
             {
-                // Deals damage equal to the current hull value.
-                GetComponent<ShipStats>().Damage(GetComponent<ShipStats>().hull);
+                // Deals the hull and the shield together, as the shield takes damage first.
+                GetComponent<ShipStats>().Damage(GetComponent<ShipStats>().hull + GetComponent<ShipStats>().shield);
             }
         }
 

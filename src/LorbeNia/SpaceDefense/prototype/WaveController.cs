@@ -60,6 +60,7 @@ namespace LorbeNia.SpaceDefense.prototype
             Time.timeScale = 1;
             upgradePanel.SetActive(false);
             Cursor.visible = false;
+            GameObject.Find("Canvas").GetComponent<EscMenu>().UnPauseGame();
         }
 
         IEnumerator SpawnWave()
