@@ -47,9 +47,9 @@ static void Command(string[] words)
             break;
         case "click":
             GameObject target = GameObject.Find(words[1]) ?? throw new Exception("no active object " + words[1]);
-            MonoBehaviour script = target.GetComponents<MonoBehaviour>().FirstOrDefault(c => c.GetType().GetMethod(words[2]) != null)
-                ?? throw new Exception("no method " + words[2] + " on " + words[1]);
-            script.GetType().GetMethod(words[2]).Invoke(script, null);
+            (MonoBehaviour script, MethodInfo method) = target.GetComponents<MonoBehaviour>().Select(c => (c, c.GetType().GetMethod(words[2])))
+                .FirstOrDefault(m => m.Item2 != null);
+            (method ?? throw new Exception("no method " + words[2] + " on " + words[1])).Invoke(script, null);
             break;
         case "spawn":
             GameObject prefab = Host.Prefabs.FirstOrDefault(p => p.name == words[1]) ?? throw new Exception("no prefab " + words[1]);
@@ -75,13 +75,14 @@ static void Screen()
         {
             shown += " \"" + text.text + "\"";
         }
+        double alpha = sprite == null ? 255 : Math.Round(sprite.color.a * 255);
         if (sprite != null && !sprite.enabled)
         {
             shown += " hidden";
         }
-        else if (sprite != null && Math.Round(sprite.color.a * 255) != 255)
+        else if (alpha != 255)
         {
-            shown += " alpha " + Math.Round(sprite.color.a * 255);
+            shown += " alpha " + alpha;
         }
         if (source != null && source.enabled)
         {
