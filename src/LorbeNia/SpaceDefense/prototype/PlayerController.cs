@@ -175,17 +175,17 @@ namespace LorbeNia.SpaceDefense.prototype
             newscreenpos.x = Mathf.Clamp01(newscreenpos.x);
             newscreenpos.y = Mathf.Clamp01(newscreenpos.y);
 
-            Vector3 curve = rbody2d.velocity;
+            Vector3 velocity = rbody2d.velocity;
             //if out of bounds do not clam current velocity
 
             if (newscreenpos.x == 0 || newscreenpos.x == 1)
             {
-                curve.x = 0;
+                velocity.x = 0;
             }
 
             if (newscreenpos.y == 0 || newscreenpos.y == 1)
             {
-                curve.y = 0;
+                velocity.y = 0;
             }
 
             transform.position = Camera.main.ViewportToWorldPoint(newscreenpos);
