@@ -39,10 +39,10 @@ namespace LorbeNia.SpaceDefense.prototype
         protected override void Initialize()
         {
             //increase movementspeed with wave 
-            int i = GameObject.Find("WaveController").GetComponent<WaveController>().wave;
+            int wave = GameObject.Find("WaveController").GetComponent<WaveController>().wave;
             // Speed compounds once per wave at spawn: 0.02 * 1.1^3 ≈ 0.0266 in wave 3. This needs
             // an object named "WaveController".
-            for (int t = 0; t < i; t++)
+            for (int t = 0; t < wave; t++)
             {
                 movementSpeed = movementSpeed * waveSpeedMulitplier;
             }

@@ -98,10 +98,10 @@ namespace LorbeNia.SpaceDefense.prototype
             // The break at the end makes this body run exactly once.
             while (true)
             {
-                int i = 0;
+                int danger = 0;
                 // Spawns until summed dangerValue reaches waveStrength. Strength 10 with
                 // dangerValue 3 gives 4 enemies (total 12).
-                while (waveStrength > i)
+                while (waveStrength > danger)
                 {
                     GameObject enemy;
                     // The enemy pool grows with the wave: wave 1 picks index 0, wave 2 picks 0–1,
@@ -120,7 +120,7 @@ namespace LorbeNia.SpaceDefense.prototype
                         Instantiate(enemy, spawnPosition, spawnRotation);
 
                         //add enemies
-                        i = i + enemy.GetComponent<EnemyStats>().dangerValue;
+                        danger = danger + enemy.GetComponent<EnemyStats>().dangerValue;
 
                         yield return new WaitForSeconds(spawnWait);
                     
