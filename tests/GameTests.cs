@@ -9,7 +9,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job of shared/JOBS.md, then the rules they rest on, played in the example's scenes.
+// One test a job of the game, then the rules they rest on, played in the example's scenes.
 public class GameTests
 {
     private static PlayerController Player => Get<PlayerController>("Player");
